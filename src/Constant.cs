@@ -45,4 +45,9 @@ public class Constant {
 	public const string STAGE_LANGUAGE_JP_ACT_URL        = "http://203.0.113.10/ac/p.php?cond=LgJ";
 	public const string STAGE_LANGUAGE_EN_ACT_URL        = "http://203.0.113.10/ac/p.php?cond=LgE";
 
+	public const string MORE_APP_URL = "http://apps.example/more";
+	public const string REVIEW_URL = "http://store.example/review";
+	public const string TWEET_URL = "http://share.example/";
+	public const string TWEET_MESSAGE = "Balls fall, glass breaks. Can you clear every stage? #puzzle";
+
 }

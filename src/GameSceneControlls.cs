@@ -69,13 +69,13 @@ public class GameSceneControlls : MonoBehaviour {
 			// May load the title scene on milestone stages, so the later steps could run on a
 			// scene that is about to unload.
 			LvCompCheck ();
+			// Passing true skips the saved-cleared mark and the clear report for the skipped stage,
+			// but still unlocks the next one, which starts below.
+			StageClearSetting (true);
 			GameSceneSingleton.Instance.setSelectStage (GameSceneSingleton.Instance.selectStage + 1);
 			this.GameInit (true);
 			NguiMenuInit ("GamePlay");
 			videoCallBackFlg = true;
-			// Passing true skips the saved-cleared mark and the clear report for the stage, but
-			// still unlocks the next one.
-			StageClearSetting (true);
 			StartCoroutine (DelayBgmStart ());
 		}
 	}
@@ -428,8 +428,7 @@ public class GameSceneControlls : MonoBehaviour {
 			flash.transform.parent = instant_object.transform;
 		}
 
-		// If ballStatusBig is an integer, this divides as integers, so the scale grows only per
-		// full ten levels, e.g. 10 gives 0.9 + 1 = 1.9.
+		// ballStatusBig is a float, so each level adds 0.1 to the scale, e.g. 10 gives 0.9 + 1 = 1.9.
 		float playerScale = GameSceneSingleton.Instance.ballStatusBig / 10;
 		float playerHeavy = GameSceneSingleton.Instance.ballStatusHeavy;
 	
@@ -735,34 +734,33 @@ public class GameSceneControlls : MonoBehaviour {
 				GameRetry ();
 			}
 		} else if (UIButton.current.name.Equals ("Button_UpCase1")) {
-			// The labels are written before the level and score change, so they show the values
-			// from before this purchase.
+			GameSceneSingleton.Instance.setBallStatusBig (GameSceneSingleton.Instance.ballStatusBig + 1);
+			GameSceneSingleton.Instance.setScore(GameSceneSingleton.Instance.score - 100.0f);
+			// The labels are written after the level and score change, so they show the new values.
 			GameObject objScoreLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Label_ScoreName");
 			objScoreLabel.GetComponent<UILabel> ().text = "Point " + GameSceneSingleton.Instance.score;
 			
 			GameObject objBigLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Button_UpCase1/Label_Lv");
 			objBigLabel.GetComponent<UILabel> ().text = "Lv " + GameSceneSingleton.Instance.ballStatusBig.ToString ();
-			GameSceneSingleton.Instance.setBallStatusBig (GameSceneSingleton.Instance.ballStatusBig + 1);
-			GameSceneSingleton.Instance.setScore(GameSceneSingleton.Instance.score - 100.0f);
 		} else if (UIButton.current.name.Equals ("Button_UpCase2")) {
+			GameSceneSingleton.Instance.setBallStatusHeavy (GameSceneSingleton.Instance.ballStatusHeavy + 1);
+			GameSceneSingleton.Instance.setScore(GameSceneSingleton.Instance.score - 100.0f);
 			GameObject objScoreLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Label_ScoreName");
 			objScoreLabel.GetComponent<UILabel> ().text = "Point " + GameSceneSingleton.Instance.score;
 			
 			GameObject objHeavyLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Button_UpCase2/Label_Lv");
 			objHeavyLabel.GetComponent<UILabel> ().text = "Lv " + GameSceneSingleton.Instance.ballStatusHeavy.ToString ();
-			GameSceneSingleton.Instance.setBallStatusHeavy (GameSceneSingleton.Instance.ballStatusHeavy + 1);
-			GameSceneSingleton.Instance.setScore(GameSceneSingleton.Instance.score - 100.0f);
 		} else if (UIButton.current.name.Equals ("Button_UpCase3")) {
-			GameObject objScoreLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Label_ScoreName");
-			objScoreLabel.GetComponent<UILabel> ().text = "Point " + GameSceneSingleton.Instance.score;
-			
-			GameObject objCountPlusLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Button_UpCase3/Label_Lv");
-			objCountPlusLabel.GetComponent<UILabel> ().text = "Lv " + GameSceneSingleton.Instance.ballStatusCountPlus.ToString ();
 			GameSceneSingleton.Instance.setBallStatusCountPlus (GameSceneSingleton.Instance.ballStatusCountPlus + 1);
 			// Adds the new CountPlus level to maxLife, so each purchase raises the cap by the new
 			// level, e.g. level 2 adds 2.
 			GameSceneSingleton.Instance.setMaxLife (GameSceneSingleton.Instance.maxLife + GameSceneSingleton.Instance.ballStatusCountPlus);
 			GameSceneSingleton.Instance.setScore(GameSceneSingleton.Instance.score - 100.0f);
+			GameObject objScoreLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Label_ScoreName");
+			objScoreLabel.GetComponent<UILabel> ().text = "Point " + GameSceneSingleton.Instance.score;
+			
+			GameObject objCountPlusLabel = GameObject.Find ("/UI Root/Camera/StatusMenu/Button_UpCase3/Label_Lv");
+			objCountPlusLabel.GetComponent<UILabel> ().text = "Lv " + GameSceneSingleton.Instance.ballStatusCountPlus.ToString ();
 		}
 	}
 

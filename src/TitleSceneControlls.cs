@@ -453,10 +453,8 @@ public class TitleSceneControlls : MonoBehaviour {
                     // Fires on every tap after the 25th, so the 26th tap and each one after it
                     // rewrite all the stage statuses again.
                     if (cheatCount > 25) {
-                        // Marks stages 1 through 75 as status 2; the loop stops before 76, so
-                        // stage 76, the last in level 6's range, is not set and LevelClearCheck(6)
-                        // stays false unless it was already cleared.
-                        for (int i = 1;i < 76;i++) {
+                        // Marks stages 1 through 76, every level's range, as status 2.
+                        for (int i = 1;i <= 76;i++) {
                             PlayerPrefs.SetInt("StageStatus_" + i, 2);
                         }
                     }
