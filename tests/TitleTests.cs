@@ -3,6 +3,16 @@ using UnityEngine;
 using Xunit;
 
 public class TitleTests : Play {
+	// Back at the title from a chapter's last stage, in Japanese with levels 1 and 2 cleared.
+	static void BackToLevelSelect() {
+		Japanese();
+		Prefs(2, 1, 30);
+		Program.Start();
+		State.setTitlePageStatus(1);
+		Application.LoadLevel("TitleScene");
+		Wait(0.05f);
+	}
+
 	[Fact]
 	public void TitleOpensOnTopMenuWithFirstStagesSoundsAndAds() {
 		Program.Start();
@@ -11,6 +21,7 @@ public class TitleTests : Play {
 		Assert.NotNull(Ui("1_top"));
 		Assert.NotNull(Ui("0_common"));
 		Assert.Null(Ui("2_levelSelect"));
+		Assert.Equal("no active button btn_level1", Program.Click("btn_level1"));
 		Assert.Null(Ui("PopupReview"));
 		Assert.NotNull(Ui("1_top/btn_shareL"));
 		Assert.Null(Ui("1_top/btn_app"));
@@ -186,12 +197,7 @@ public class TitleTests : Play {
 
 	[Fact]
 	public void ReviewYesTwiceThanksThenOpensTheStore() {
-		Japanese();
-		Prefs(2, 1, 30);
-		Program.Start();
-		State.setTitlePageStatus(1);
-		Application.LoadLevel("TitleScene");
-		Wait(0.05f);
+		BackToLevelSelect();
 		Assert.Equal("Σ(ﾟдﾟ**;) ﾇｵｫ!?\n早速レベルクリア..!!\nガシャーンは楽しいですか？", Label("PopupReview/popup_review/Label"));
 		Click("Btn_ReviewYes");
 		Assert.Equal(2, PlayerPrefs.GetInt("Review"));
@@ -205,12 +211,7 @@ public class TitleTests : Play {
 
 	[Fact]
 	public void ReviewNoStopsTheOfferAndReviewButtonOpensTheStore() {
-		Japanese();
-		Prefs(2, 1, 30);
-		Program.Start();
-		State.setTitlePageStatus(1);
-		Application.LoadLevel("TitleScene");
-		Wait(0.05f);
+		BackToLevelSelect();
 		Click("Btn_ReviewNo");
 		Assert.Equal(1, PlayerPrefs.GetInt("Review"));
 		Assert.Null(Ui("PopupReview"));

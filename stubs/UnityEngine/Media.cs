@@ -71,9 +71,7 @@ namespace UnityEngine {
 		internal static int matrixDepth;
 		internal static bool ortho;
 		internal static int pass;
-		internal static int mode = -1;
 		internal static List<KeyValuePair<int, Vector3>> vertices = new List<KeyValuePair<int, Vector3>>();
-		internal static Vector3 texCoord;
 
 		public static void PushMatrix() { matrixDepth++; }
 
@@ -84,14 +82,17 @@ namespace UnityEngine {
 
 		public static void LoadOrtho() { ortho = true; }
 
-		public static void Begin(int mode) { GL.mode = mode; }
+		public static void Begin(int mode) {
+		}
 
-		public static void TexCoord(Vector3 v) { texCoord = v; }
+		public static void TexCoord(Vector3 v) {
+		}
 
 		public static void Vertex3(float x, float y, float z) {
 			vertices.Add(new KeyValuePair<int, Vector3>(pass, new Vector3(x, y, z)));
 		}
 
-		public static void End() { mode = -1; }
+		public static void End() {
+		}
 	}
 }

@@ -132,11 +132,8 @@ namespace UnityEngine {
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 
 		public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
 	}
@@ -169,10 +166,10 @@ namespace UnityEngine {
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
-		public void Rotate(Vector3 eulers) { rotation = rotation * Quaternion.Euler(eulers); }
+		public void Rotate(Vector3 eulers) { rotation = rotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z); }
 
 		/// <summary>
 		/// Finds a descendant by a "a/b" path, active or not.

@@ -113,6 +113,5 @@ namespace UnityEngine {
 		public Collision(Collider collider) { this.collider = collider; }
 
 		public Collider collider { get; private set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 }
