@@ -58,28 +58,28 @@ namespace UnityEngine {
 
 		public static void Frame() {
 			Time.Advance();
-			foreach (MonoBehaviour behaviour in Behaviours()) {
+			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>()) {
 				if (!behaviour.started && Live(behaviour)) {
 					behaviour.started = true;
 					Call(behaviour, "Start");
 				}
 			}
 			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime - 0.0001; fixedTime -= Time.fixedDeltaTime) {
-				foreach (MonoBehaviour behaviour in Behaviours()) {
+				foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>()) {
 					if (behaviour.started && Live(behaviour)) Call(behaviour, "FixedUpdate");
 				}
 				Physics.Step(Time.fixedDeltaTime);
 			}
-			foreach (MonoBehaviour behaviour in Behaviours()) {
+			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>()) {
 				if (behaviour.started && Live(behaviour)) Call(behaviour, "Update");
 			}
-			foreach (MonoBehaviour behaviour in Behaviours()) {
+			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>()) {
 				foreach (Coroutine coroutine in behaviour.coroutines.ToArray()) {
 					if (Live(behaviour) && !coroutine.done && coroutine.ready) coroutine.Step();
 				}
 				behaviour.coroutines.RemoveAll(coroutine => coroutine.done);
 			}
-			foreach (MonoBehaviour behaviour in Behaviours()) {
+			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>()) {
 				if (Live(behaviour) && behaviour.GetComponent<Camera>() != null) Call(behaviour, "OnPostRender");
 			}
 			foreach (KeyValuePair<Object, float> entry in destroyQueue.ToArray()) {
@@ -89,14 +89,6 @@ namespace UnityEngine {
 				}
 			}
 			if (pendingScene != null) LoadScene(pendingScene);
-		}
-
-		private static List<MonoBehaviour> Behaviours() {
-			List<MonoBehaviour> found = new List<MonoBehaviour>();
-			foreach (GameObject gameObject in objects.ToArray()) {
-				if (gameObject.activeInHierarchy) found.AddRange(gameObject.GetComponents<MonoBehaviour>());
-			}
-			return found;
 		}
 
 		private static bool Live(MonoBehaviour behaviour) {
