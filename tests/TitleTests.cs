@@ -57,7 +57,6 @@ public class TitleTests : Play {
 
 	[Fact]
 	public void ShareSendsMessageUrlAndScreenshot() {
-		Prefs(1, 0, 0, "SwitchFlg4");
 		Program.Start();
 		Click("btn_share");
 		string image = Application.persistentDataPath + "/image.png";

@@ -30,9 +30,11 @@ public static class Scenes {
 		Action click = manager.AddComponent<TitleSceneControlls>().OnClick;
 		GameObject camera = Node(null, "UI Root/Camera");
 		Node(camera, "0_common");
-		foreach (string name in new[] { "btn_start", "btn_sound_toggle", "btn_share", "btn_shareL", "btn_app", "btn_nazo" }) {
+		foreach (string name in new[] { "btn_start", "btn_sound_toggle", "btn_share", "btn_app", "btn_nazo" }) {
 			Button(camera, "1_top/" + name, click);
 		}
+		// btn_shareL only holds the share button that the menu shows while SwitchFlg4 is 0.
+		Button(camera, "1_top/btn_shareL/btn_share", click);
 		Node(camera, "1_top/btn_sound_toggle").AddComponent<UIToggle>();
 		Button(camera, "2_levelSelect/btn_home", click);
 		Button(camera, "2_levelSelect/btn_review", click);
