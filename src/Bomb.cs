@@ -3,6 +3,7 @@ using UnityEngine;
 public class Bomb : MonoBehaviour {
     public int type = 0;
     public float magnitudeLimit = 30f;
+    private bool exploded = false;
 
     void Start () {
         // The clip must be loaded under this key before Explode plays it.
@@ -37,6 +38,11 @@ public class Bomb : MonoBehaviour {
     /// </summary>
     private void Explode(int _type)
     {
+        // The destroy below takes effect only at the frame's end, so the speed check and a touch
+        // can both come before it; this guard keeps the effect and sound to once per bomb.
+        if (exploded) { return; }
+        exploded = true;
+
         Sound.PlaySe("bomb1", -1);
         if (_type == 0)
         {
