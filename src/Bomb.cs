@@ -47,31 +47,31 @@ public class Bomb : MonoBehaviour {
         if (_type == 0)
         {
             GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/Detonator-Tiny");
-            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
             Destroy(tEff, 3.0f);
         }
         else if (_type == 1)
         {
             GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/Detonator-Spray");
-            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
             Destroy(tEff, 3.0f);
         }
         else if (_type == 2)
         {
             GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/Detonator-Tiny_MyStrong");
-            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
             Destroy(tEff, 3.0f);
         }
         else if (_type == 3)
         {
             GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/Detonator-Tiny3");
-            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
             Destroy(tEff, 3.0f);
         }
         else
         {
             GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/Detonator-Tiny2");
-            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
             Destroy(tEff, 3.0f);
         }
 

@@ -30,7 +30,7 @@ public class ExplodeController : MonoBehaviour
         if (obj.tag == "Player")
         {
             GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/Detonator-Tiny");
-            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+            GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
             Destroy(tEff, 2.0f);
         }
     }

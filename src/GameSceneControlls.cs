@@ -400,7 +400,7 @@ public class GameSceneControlls : MonoBehaviour {
 			prefab = (GameObject)Resources.Load ("Prefabs/Systems/Player");
 		}
 	
-		GameObject instant_object = (GameObject)Instantiate (prefab, new Vector3 (2.4f + Random.value, 2.3f, 5.2f), Quaternion.identity);
+		GameObject instant_object = Instantiate (prefab, new Vector3 (2.4f + Random.value, 2.3f, 5.2f), Quaternion.identity);
 	
 		PlayerController playerControllerObj = instant_object.GetComponent<PlayerController> ();
 	
@@ -424,7 +424,7 @@ public class GameSceneControlls : MonoBehaviour {
 		} else if (GameSceneSingleton.Instance.ballType == 1) {
 			playerControllerObj.ballType = GameSceneSingleton.Instance.ballType;
 			GameObject flashPrefab = (GameObject)Resources.Load ("Prefabs/Effects/BallGreenFlash_My4");
-			GameObject flash = (GameObject)Instantiate (flashPrefab, instant_object.transform.position, Quaternion.identity);
+			GameObject flash = Instantiate (flashPrefab, instant_object.transform.position, Quaternion.identity);
 			flash.transform.parent = instant_object.transform;
 		}
 
@@ -802,7 +802,7 @@ public class GameSceneControlls : MonoBehaviour {
 			string[] targetList = GameSceneSingleton.Instance.targetMapping[x, 0].Split (Constant.DEMILITER_CHARS, System.StringSplitOptions.None );
 			GameObject prefab = (GameObject) Resources.Load ("Prefabs/TargetObjects/pickup");
 			targetPos = new Vector3 (float.Parse(targetList[0]), float.Parse(targetList[1]), float.Parse(targetList[2]));
-			GameObject instant_object = (GameObject) Instantiate (prefab, targetPos, Quaternion.identity);
+			GameObject instant_object = Instantiate (prefab, targetPos, Quaternion.identity);
 		}
 	}
 }

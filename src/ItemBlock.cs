@@ -54,7 +54,7 @@ public class ItemBlock : MonoBehaviour
                 GetComponent<Rigidbody>().useGravity = false;
 
                 GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyG_White");
-                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
                 Destroy(tEff, 2.0f);
 
                 // Each switchObj in turn overwrites the player's position, so with several entries
@@ -114,7 +114,7 @@ public class ItemBlock : MonoBehaviour
 
                 GetComponent<Rigidbody>().useGravity = false;
                 GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyG_Item1");
-                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
                 Destroy(tEff, 2.0f);
 
                 // Any language other than Japanese gets the English text.
@@ -125,7 +125,7 @@ public class ItemBlock : MonoBehaviour
                 }
                 GameObject textObj = (GameObject)Resources.Load("Prefabs/UI/TextMesh_HitPoint");
                 // Rotated 180° about Y. The popup is removed after 1 second.
-                GameObject tText = Instantiate(textObj, transform.position, Quaternion.Euler(0, 180f, 0)) as GameObject;
+                GameObject tText = Instantiate(textObj, transform.position, Quaternion.Euler(0, 180f, 0));
                 tText.GetComponent<TextMesh>().text = text;
                 Destroy(tText, 1.0f);
 
@@ -137,7 +137,7 @@ public class ItemBlock : MonoBehaviour
                 // falls.
                 GetComponent<Rigidbody>().useGravity = false;
                 GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyG_Item1");
-                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
                 Destroy(tEff, 2.0f);
                 GameObject p1 = transform.Find("Particle_LightBall_SwitchMy1").gameObject;
                 p1.SetActive(false);
@@ -162,7 +162,7 @@ public class ItemBlock : MonoBehaviour
             {
                 GetComponent<Rigidbody>().useGravity = false;
                 GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyG_Item1");
-                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
                 Destroy(tEff, 2.0f);
                 GameObject p1 = transform.Find("Particle_LightBall_SwitchMy1").gameObject;
                 p1.SetActive(true);
@@ -187,7 +187,7 @@ public class ItemBlock : MonoBehaviour
                 GetComponent<Rigidbody>().useGravity = false;
 
                 GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyG_Item1");
-                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
                 Destroy(tEff, 2.0f);
 
                 string text = "ボール +1";
@@ -196,7 +196,7 @@ public class ItemBlock : MonoBehaviour
                     text = "Ball +1";
                 }
                 GameObject textObj = (GameObject)Resources.Load("Prefabs/UI/TextMesh_HitPoint");
-                GameObject tText = Instantiate(textObj, transform.position, Quaternion.Euler(0, 180f, 0)) as GameObject;
+                GameObject tText = Instantiate(textObj, transform.position, Quaternion.Euler(0, 180f, 0));
                 tText.GetComponent<TextMesh>().text = text;
                 Destroy(tText, 1.0f);
 
@@ -212,7 +212,7 @@ public class ItemBlock : MonoBehaviour
                 GetComponent<Rigidbody>().useGravity = false;
 
                 GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyG_Item1");
-                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+                GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
                 Destroy(tEff, 2.0f);
 
                 string text = "ビッグボール +1";
@@ -221,7 +221,7 @@ public class ItemBlock : MonoBehaviour
                     text = "Big Ball +1";
                 }
                 GameObject textObj = (GameObject)Resources.Load("Prefabs/UI/TextMesh_HitPoint");
-                GameObject tText = Instantiate(textObj, transform.position, Quaternion.Euler(0, 180f, 0)) as GameObject;
+                GameObject tText = Instantiate(textObj, transform.position, Quaternion.Euler(0, 180f, 0));
                 tText.GetComponent<TextMesh>().text = text;
                 Destroy(tText, 1.0f);
                 Destroy(gameObject);

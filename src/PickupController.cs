@@ -83,7 +83,7 @@ public class PickupController : MonoBehaviour
     {
         Sound.PlaySe("Glass", 0);
         GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyG");
-        GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+        GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
         Destroy(tEff, 2.0f);
         hitFlg = true;
     }
@@ -116,7 +116,7 @@ public class PickupController : MonoBehaviour
         GameSceneSingleton.Instance.setTargetCrushCount(GameSceneSingleton.Instance.targetCrushCount + 1);
 
         GameObject effObj = (GameObject)Resources.Load("Prefabs/Effects/KYdustB_MyD_Gravity");
-        GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity) as GameObject;
+        GameObject tEff = Instantiate(effObj, transform.position, Quaternion.identity);
         // Parented so the effect follows the block. It goes with the block if the block is
         // destroyed first.
         tEff.transform.parent = transform;
