@@ -430,7 +430,6 @@ public class GameSceneControlls : MonoBehaviour {
 
 		// ballStatusBig is a float, so each level adds 0.1 to the scale, e.g. 10 gives 0.9 + 1 = 1.9.
 		float playerScale = GameSceneSingleton.Instance.ballStatusBig / 10;
-		float playerHeavy = GameSceneSingleton.Instance.ballStatusHeavy;
 	
 		instant_object.transform.localScale = new Vector3 (0.9f + playerScale, 0.9f + playerScale, 0.9f + playerScale);
 		instant_object.GetComponent<Rigidbody> ().mass = instant_object.GetComponent<Rigidbody> ().mass + GameSceneSingleton.Instance.ballStatusHeavy;
@@ -802,7 +801,7 @@ public class GameSceneControlls : MonoBehaviour {
 			string[] targetList = GameSceneSingleton.Instance.targetMapping[x, 0].Split (Constant.DEMILITER_CHARS, System.StringSplitOptions.None );
 			GameObject prefab = (GameObject) Resources.Load ("Prefabs/TargetObjects/pickup");
 			targetPos = new Vector3 (float.Parse(targetList[0]), float.Parse(targetList[1]), float.Parse(targetList[2]));
-			GameObject instant_object = Instantiate (prefab, targetPos, Quaternion.identity);
+			Instantiate (prefab, targetPos, Quaternion.identity);
 		}
 	}
 }

@@ -238,8 +238,6 @@ public class TitleSceneControlls : MonoBehaviour {
                     switch (GameSceneSingleton.Instance.selectLevel) {
                         case 1:
                             child.Find("Footer/PageCount").GetComponent<UILabel>().text = cArray[0];
-                            // newColor1 and newColor2 are created but never used.
-                            Color newColor1 = new Color(0.5f,1f,0.5f,1f);
                             // Levels with a single page (1, 3, 4) show the arrows as the
                             // page-count image at half alpha. Levels with several pages (2, 5, 6)
                             // show real arrow sprites at full alpha.
@@ -250,7 +248,6 @@ public class TitleSceneControlls : MonoBehaviour {
                             break;
                         case 2:
                             child.Find("Footer/PageCount").GetComponent<UILabel>().text = cArray[1];
-                            Color newColor2 = new Color(0.7f,0.7f,1f,1f);
                             child.Find("Footer/btn_next/Background").GetComponent<UISprite>().spriteName = "btn_next";
                             child.Find("Footer/btn_prev/Background").GetComponent<UISprite>().spriteName = "btn_prev";
                             child.Find("Footer/btn_next/Background").GetComponent<UISprite>().alpha = 1f;
