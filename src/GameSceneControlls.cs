@@ -43,7 +43,7 @@ public class GameSceneControlls : MonoBehaviour {
 	private int gameOverCountDown;
 	private bool clearRateSwitch;
 
-	private int isBallCount;
+	private int ballCount;
 	
 	private int ballAliveCount;
 	private bool ballDeathFlg = false;
@@ -236,24 +236,24 @@ public class GameSceneControlls : MonoBehaviour {
 
 		backGroundObject = GameObject.Find ("/BackGroundObjects");
 
-		GameObject stageObject = (GameObject)Resources.Load ("Prefabs/Stages/Stage_" + selectStage.ToString ());
+		GameObject stagePrefab = (GameObject)Resources.Load ("Prefabs/Stages/Stage_" + selectStage.ToString ());
 		
 		// On a stage change the new stage starts at z -120 and slides forward while the old one
 		// slides away to +120.
 		if (beforeStageObject != null) {
 			Sound.PlaySe("stage_move");
-			GameObject currentStageObject = Instantiate (stageObject, new Vector3(5.6f, -1.9f, -120.0f), Quaternion.identity);
+			GameObject currentStageObject = Instantiate (stagePrefab, new Vector3(5.6f, -1.9f, -120.0f), Quaternion.identity);
 			currentStageObject.transform.parent = backGroundObject.transform;
 
 			// The old stage's targets are hidden first so they cannot be hit during the
 			// transition.
-			GameObject beforeStageObj = beforeStageObject.gameObject.transform.Find("Target").gameObject;
-			beforeStageObj.SetActive(false);
+			GameObject beforeTargetObj = beforeStageObject.gameObject.transform.Find("Target").gameObject;
+			beforeTargetObj.SetActive(false);
 
 			StartCoroutine (BeforeStageMove(beforeStageObject));
 			StartCoroutine (StageMove(currentStageObject, selectStage));
 		} else {
-			beforeStageObject = Instantiate (stageObject, new Vector3(5.6f, -1.9f, 0.0f), Quaternion.identity);
+			beforeStageObject = Instantiate (stagePrefab, new Vector3(5.6f, -1.9f, 0.0f), Quaternion.identity);
 			beforeStageObject.transform.parent = backGroundObject.transform;
 			StartCoroutine (StageMove(beforeStageObject, selectStage));
 		}
@@ -274,8 +274,8 @@ public class GameSceneControlls : MonoBehaviour {
 					Destroy (stageObject);
 					
 					GameSceneSingleton.Instance.setTargetCount (0);
-					GameObject stageObjectClone = (GameObject)Resources.Load ("Prefabs/Stages/Stage_" + selectStage.ToString ());
-					GameObject currentStageObject = Instantiate (stageObjectClone, new Vector3(5.6f, -1.9f, 0.0f), Quaternion.identity);
+					GameObject stagePrefab = (GameObject)Resources.Load ("Prefabs/Stages/Stage_" + selectStage.ToString ());
+					GameObject currentStageObject = Instantiate (stagePrefab, new Vector3(5.6f, -1.9f, 0.0f), Quaternion.identity);
 					stageObject = currentStageObject;
 					stageObject.transform.parent = backGroundObject.transform;
 				}
@@ -322,15 +322,15 @@ public class GameSceneControlls : MonoBehaviour {
 	/// and resets life to maxLife.
 	/// </summary>
 	private void PlayerBallCheck (int type = 0) {
-		isBallCount = 0;
+		ballCount = 0;
 		ballAliveCount = 0;
 		ballDeathFlg = false;
 		GameObject[] gameObjects = GameObject.FindGameObjectsWithTag ("Player");
 		if (gameObjects.Length > 0) {
-			foreach (GameObject gameObject in gameObjects) {
-				if (gameObject != null) {
-					isBallCount++;
-					PlayerController playerControllerObj = gameObject.GetComponent<PlayerController> ();
+			foreach (GameObject ballObject in gameObjects) {
+				if (ballObject != null) {
+					ballCount++;
+					PlayerController playerControllerObj = ballObject.GetComponent<PlayerController> ();
 				
 					if (playerControllerObj != null) {
 						if (playerControllerObj.ballAlive) {
@@ -341,9 +341,9 @@ public class GameSceneControlls : MonoBehaviour {
 					
 						if (type == 1) {
 							if (ballDeathFlg) {
-								Destroy (gameObject);
+								Destroy (ballObject);
 							}
-							Destroy (gameObject);
+							Destroy (ballObject);
 							GameSceneSingleton.Instance.setLifePoint (GameSceneSingleton.Instance.maxLife);
 						}
 					}

@@ -33,8 +33,8 @@ public class ItemBlock : MonoBehaviour
         }
 
         // Requires a root-level object named GameSceneManager that carries GameSceneControlls.
-        GameObject managerPrefab = GameObject.Find("/GameSceneManager");
-        gameSceneManager = managerPrefab.GetComponent<GameSceneControlls>();
+        GameObject managerObject = GameObject.Find("/GameSceneManager");
+        gameSceneManager = managerObject.GetComponent<GameSceneControlls>();
     }
 
     void Update()

@@ -28,8 +28,8 @@ public class TitleSceneControlls : MonoBehaviour {
         // this object's children.
         popupMenu = GameObject.Find("/UI Root/Camera");
 
-        GameObject objB = Resources.Load<GameObject>("Prefabs/Objects/Cube_BG");
-        cubeBG = Instantiate(objB, new Vector3(0f, 22.5f, 8f), Quaternion.Euler(-14.5f, -80.17f, -101.7f));
+        GameObject cubeBGPrefab = Resources.Load<GameObject>("Prefabs/Objects/Cube_BG");
+        cubeBG = Instantiate(cubeBGPrefab, new Vector3(0f, 22.5f, 8f), Quaternion.Euler(-14.5f, -80.17f, -101.7f));
         // Hidden at start. The cube only changes in the switch at the end of NguiMenuSwitch, and
         // only for menu names "TitleMenu" and "StageSelectMenu".
         cubeBG.SetActive(false);
